@@ -56,15 +56,9 @@ namespace UnityEngine
         }
 
         // Takes effect at the end of the frame.
-        public static void Destroy(GameObject obj)
-        {
-            Engine.destroys.Add(obj);
-        }
+        public static void Destroy(GameObject obj) => Engine.destroys.Add(obj);
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return Engine.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
-        }
+        public static T FindObjectOfType<T>() where T : Object => Engine.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -79,8 +73,6 @@ namespace UnityEngine
             transform = new Transform { gameObject = this };
             Engine.roots.Add(this);
         }
-
-        public bool activeSelf => active;
 
         // A prefab, or a destroyed object, is in no scene and so never active.
         public bool activeInHierarchy => active && (transform.parent == null ? Engine.roots.Contains(this) : transform.parent.gameObject.activeInHierarchy);
@@ -98,15 +90,9 @@ namespace UnityEngine
             return component;
         }
 
-        public T GetComponent<T>()
-        {
-            return components.OfType<T>().FirstOrDefault();
-        }
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
-        }
+        public bool CompareTag(string tag) => this.tag == tag;
 
         // Calls the method, private ones too, on every script of this object that has it.
         public void SendMessage(string method, object value = null)
@@ -117,20 +103,11 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject Find(string name)
-        {
-            return Engine.Live().FirstOrDefault(g => g.name == name);
-        }
+        public static GameObject Find(string name) => Engine.Live().FirstOrDefault(g => g.name == name);
 
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
+        public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.Live().Where(g => g.tag == tag).ToArray();
-        }
+        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live().Where(g => g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -139,15 +116,9 @@ namespace UnityEngine
 
         public Transform transform => gameObject.transform;
 
-        public T GetComponent<T>()
-        {
-            return gameObject.GetComponent<T>();
-        }
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        public bool CompareTag(string tag)
-        {
-            return gameObject.CompareTag(tag);
-        }
+        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
     }
 
     public class Behaviour : Component
@@ -164,20 +135,14 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void StartCoroutine(IEnumerator routine)
-        {
-            Engine.Step(this, routine);
-        }
+        public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
     }
 
     public class WaitForSeconds
     {
         public float seconds;
 
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        public WaitForSeconds(float seconds) => this.seconds = seconds;
     }
 
     // 2D: a child's world pose follows its parent's position and z rotation; scale is not passed on.
@@ -211,26 +176,14 @@ namespace UnityEngine
 
         public int childCount => children.Count;
 
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
+        public Transform GetChild(int index) => children[index];
 
-        public Transform Find(string name)
-        {
-            return children.Find(c => c.gameObject.name == name);
-        }
+        public Transform Find(string name) => children.Find(c => c.gameObject.name == name);
 
-        public IEnumerator GetEnumerator()
-        {
-            return children.GetEnumerator();
-        }
+        public IEnumerator GetEnumerator() => children.GetEnumerator();
 
         // Moves along the object's own axes.
-        public void Translate(Vector3 translation)
-        {
-            position += Engine.Turn(translation, worldAngle);
-        }
+        public void Translate(Vector3 translation) => position += Engine.Turn(translation, worldAngle);
 
         // Keeps the world pose.
         public void SetParent(Transform newParent)
@@ -272,10 +225,7 @@ namespace UnityEngine
         internal static List<(int frame, GameObject target, string method)> events = new List<(int, GameObject, string)>();
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        public static void Show(string text)
-        {
-            Console.WriteLine($"{Time.time,7:0.00}  {text}");
-        }
+        public static void Show(string text) => Console.WriteLine($"{Time.time,7:0.00}  {text}");
 
         internal static void Change<T>(ref T field, T value, string text)
         {
@@ -385,25 +335,13 @@ namespace UnityEngine
         }
 
         // The active objects of the running scene, parents before their children.
-        internal static List<GameObject> Live()
-        {
-            return roots.SelectMany(Tree).ToList();
-        }
+        internal static List<GameObject> Live() => roots.SelectMany(Tree).ToList();
 
-        static IEnumerable<GameObject> Tree(GameObject obj)
-        {
-            return obj.active ? obj.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(obj) : Enumerable.Empty<GameObject>();
-        }
+        static IEnumerable<GameObject> Tree(GameObject obj) => obj.active ? obj.transform.children.SelectMany(c => Tree(c.gameObject)).Prepend(obj) : Enumerable.Empty<GameObject>();
 
-        static List<Behaviour> Behaviours()
-        {
-            return Live().SelectMany(g => g.components).OfType<Behaviour>().ToList();
-        }
+        static List<Behaviour> Behaviours() => Live().SelectMany(g => g.components).OfType<Behaviour>().ToList();
 
-        static bool Runs(Behaviour behaviour)
-        {
-            return behaviour.enabled && behaviour.gameObject.activeInHierarchy;
-        }
+        static bool Runs(Behaviour behaviour) => behaviour.enabled && behaviour.gameObject.activeInHierarchy;
 
         static void Each(string method)
         {
@@ -444,10 +382,7 @@ namespace UnityEngine
             touching = now;
         }
 
-        static Transform Root(Transform transform)
-        {
-            return transform.parent == null ? transform : Root(transform.parent);
-        }
+        static Transform Root(Transform transform) => transform.parent == null ? transform : Root(transform.parent);
 
         internal static Vector3 Turn(Vector3 v, float degrees)
         {

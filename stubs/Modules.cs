@@ -27,10 +27,7 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
-        public static float Distance(Vector2 a, Vector2 b)
-        {
-            return (a - b).magnitude;
-        }
+        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
 
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
         {
@@ -108,10 +105,7 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axisName == "Mouse ScrollWheel" ? scroll : 0;
 
-        public static float GetAxisRaw(string axisName)
-        {
-            return axisName == "Horizontal" ? Axis(KeyCode.D, KeyCode.A) : Axis(KeyCode.W, KeyCode.S);
-        }
+        public static float GetAxisRaw(string axisName) => axisName == "Horizontal" ? Axis(KeyCode.D, KeyCode.A) : Axis(KeyCode.W, KeyCode.S);
 
         static float Axis(KeyCode plus, KeyCode minus) => (GetKey(plus) ? 1 : 0) - (GetKey(minus) ? 1 : 0);
     }
@@ -121,10 +115,7 @@ namespace UnityEngine
         public static Camera main => GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
 
         // Orthographic, size 5, on a 1920x1080 screen: 108 pixels a unit.
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return transform.position + new Vector3((position.x - 960) / 108, (position.y - 540) / 108, position.z);
-        }
+        public Vector3 ScreenToWorldPoint(Vector3 position) => transform.position + new Vector3((position.x - 960) / 108, (position.y - 540) / 108, position.z);
     }
 
     public class Rigidbody2D : Component
@@ -133,10 +124,7 @@ namespace UnityEngine
         public Vector2 velocity;
 
         // A force on a mass of 1 over one physics step.
-        public void AddForce(Vector2 force)
-        {
-            velocity += force * step;
-        }
+        public void AddForce(Vector2 force) => velocity += force * step;
     }
 
     // A circle.
@@ -152,10 +140,7 @@ namespace UnityEngine
         public Dictionary<string, string> events = new Dictionary<string, string>();
         Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
-        void Start()
-        {
-            Play("");
-        }
+        void Start() => Play("");
 
         public void SetBool(string name, bool value)
         {
@@ -187,10 +172,7 @@ namespace UnityEngine
 
     public class AudioSource : Component
     {
-        public void PlayOneShot(AudioClip clip)
-        {
-            Engine.Show("sound " + clip?.name);
-        }
+        public void PlayOneShot(AudioClip clip) => Engine.Show("sound " + clip?.name);
     }
 
     public class SpriteRenderer : Component
@@ -202,10 +184,7 @@ namespace UnityEngine
 
     public static class Cursor
     {
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
-        {
-            Engine.Show("cursor " + texture?.name + " " + cursorMode);
-        }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) => Engine.Show("cursor " + texture?.name + " " + cursorMode);
     }
 
     public static class Application
@@ -221,10 +200,7 @@ namespace UnityEngine
     {
         static string last;
 
-        public static void Log(object message)
-        {
-            Engine.Change(ref last, message.ToString(), "log " + message);
-        }
+        public static void Log(object message) => Engine.Change(ref last, message.ToString(), "log " + message);
     }
 
     public class HeaderAttribute(string header) : Attribute;
@@ -261,10 +237,7 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() => Engine.scene;
 
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            Engine.next = sceneBuildIndex;
-        }
+        public static void LoadScene(int sceneBuildIndex) => Engine.next = sceneBuildIndex;
     }
 }
 
