@@ -52,7 +52,8 @@ public class WaveSpawner : MonoBehaviour
         {
             if (currentWaveNumber + 1 != waves.Length)
             {
-                // canAnimate lets the wave-complete trigger fire once per wave.
+                // canAnimate lets the wave-complete trigger, or the last wave's scene load, fire
+                // once per wave.
                 if(canAnimate)
                 {
                     waveName.text = waves[currentWaveNumber + 1].waveName;
@@ -60,10 +61,11 @@ public class WaveSpawner : MonoBehaviour
                     canAnimate = false;                  
                 }            
             }
-            else
+            else if (canAnimate)
             {          
                 Debug.Log("finished");
                 StartCoroutine(loadNextScene());
+                canAnimate = false;
             }
         }
     }

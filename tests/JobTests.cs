@@ -222,6 +222,7 @@ public class JobTests
         Assert.Equal("Level1", Scene);
         Play("20");
         Assert.Equal("BossFight", Scene);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.ToString(), "trigger fadeOut"));
     }
 
     [Fact]
