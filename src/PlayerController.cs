@@ -105,11 +105,11 @@ public class PlayerController : MonoBehaviour
 
     void RotateAimAndMouse()
     {
-        Vector3 oppositDirection = (GetMouseWorldPosition() - transform.position).normalized;
+        Vector3 mouseDirection = (GetMouseWorldPosition() - transform.position).normalized;
 
         // Atan2 gives the angle from +x, so a mouse straight above gives 90 degrees; offset is
         // added on top of it.
-        float angle = Mathf.Atan2(oppositDirection.y, oppositDirection.x) * Mathf.Rad2Deg;
+        float angle = Mathf.Atan2(mouseDirection.y, mouseDirection.x) * Mathf.Rad2Deg;
 
         // rotate aim object
         aim.transform.eulerAngles = new Vector3(0, 0, angle + offset);
