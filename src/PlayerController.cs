@@ -235,9 +235,6 @@ public class PlayerController : MonoBehaviour
 
         if (dash == true && Input.GetKey(KeyCode.Space))
         {
-
-            Vector3 mouseDirection = (GetMouseWorldPosition() - transform.position).normalized;
-
             animator.SetTrigger("isRolling");
             // Pushes along the movement input, not the mouse. With no input held moveDirection is
             // zero and no force applies.
